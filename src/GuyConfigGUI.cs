@@ -74,8 +74,8 @@ public class GuyConfigGUI : MonoBehaviour {
 		startBeamLeft=startBeamLeft.normalized;
 		startBeamRight=startBeamRight.normalized;
 
-		// A positive line limit becomes 999; zero or less stays, keeping throwing disabled.
-		if(maxLinesCount>0){
+		// A line limit above 999 becomes 999; zero or less stays, keeping throwing disabled.
+		if(maxLinesCount>999){
 			maxLinesCount=999;
 		}
 	}

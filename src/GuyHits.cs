@@ -188,8 +188,8 @@ public class GuyHits : MonoBehaviour {
 
 	public void TakeEnery(int val=1){
 
-		// Below zero energy the guy has already exploded, so further hits are ignored.
-		if (energy < 0) {
+		// At zero energy or below the guy has already exploded, so further hits are ignored.
+		if (energy <= 0) {
 			return;
 		}
 
