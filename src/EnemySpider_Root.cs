@@ -30,20 +30,20 @@ public class EnemySpider_Root : MonoBehaviour {
 
 		m_currTime-=t;
 
-		// Once time runs out the component disables itself, fires the callback, then snaps to the
-		// exact end angle so frame-time drift never accumulates.
+		// Once time runs out the component disables itself, snaps to the exact end angle so
+		// frame-time drift never accumulates, then fires the callback.
 		if(m_currTime<0){
 			enabled=false;
-
-			if(m_evt!=null){
-				m_evt();
-			}
 
 			// Any rotation other than the left step snaps to the zero angle.
 			if(m_currRotation==TURN_STEP_LEFT){
 				MakeTurnLeft();
 			} else {
 				MakeTurnRight();
+			}
+
+			if(m_evt!=null){
+				m_evt();
 			}
 		} else {
 			m_tme.Rotate(Vector3.up,m_currRotation*t,Space.Self);

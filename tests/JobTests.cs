@@ -181,15 +181,17 @@ public class JobTests {
 	public void SpiderTurnsAndEndsOnTheExactAngle() {
 		EnemySpider_Root spider = Tagged<EnemySpider_Root>(Tags.enemy_spider);
 		int calls = 0;
-		spider.TurnMeLeft(() => calls++);
+		spider.TurnMeLeft(() => spider.TurnMeRight(() => calls++));
 		l.Run(0.5f);
+		Near(Vector3.left, spider.transform.rotation * new Vector3(0, 0, 1));
+		l.Run(1.02f);
 		Near(Vector3.left, spider.transform.rotation * new Vector3(0, 0, 1));
 		l.Run(0.6f);
 		Assert.Equal(1, calls);
-		Assert.Equal(Quaternion.Euler(0, -180, 0).q, spider.transform.localRotation.q);
-		spider.TurnMeRight(null);
-		l.Run(1.1f);
 		Assert.Equal(Quaternion.identity.q, spider.transform.localRotation.q);
+		spider.TurnMeLeft(null);
+		l.Run(1.1f);
+		Assert.Equal(Quaternion.Euler(0, -180, 0).q, spider.transform.localRotation.q);
 	}
 
 	[Fact]
