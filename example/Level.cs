@@ -133,7 +133,7 @@ public class Level {
 		float time = GameObject.FindWithTag(Tags.time_stat).GetComponent<TimeStat>().CurrentTime;
 		return s + $"lines left: {config.maxLinesCount}, counter {Shown(config.gameGui.counter)}\n"
 			+ $"pause: {(Time.timeScale == 0 ? "on" : "off")}, exiter {Shown(config.guyExiter)}, clear screen {Shown(panel)}\n"
-			+ $"time: {time:0.00}, A-class record {(GuyConfigGUI.LodaAClassLevel(Application.loadedLevelName) ? "kept" : "none")}";
+			+ $"time: {time:0.00}, A-class record {(GuyConfigGUI.LoadAClassLevel(Application.loadedLevelName) ? "kept" : "none")}";
 	}
 
 	static string Shown(GameObject o) => o != null && o.activeSelf ? "shown" : "hidden";

@@ -116,14 +116,14 @@ public class Guy : MonoBehaviour {
 		m_catchPoints.Clear();
 	}
 
-	bool isDestroyWrithNow=false;
+	bool isDestroyRightNow=false;
 
 	/// <summary>
 	/// RemoveFirst runs even when the head entry is destroyed, so a stale node is still dropped;
 	/// Update only starts this with at least one point.
 	/// </summary>
-	private IEnumerator DestroFirstCathPoint(){
-		isDestroyWrithNow = true;
+	private IEnumerator DestroyFirstCatchPoint(){
+		isDestroyRightNow = true;
 		GameObject.FindWithTag(Tags.finger_controller).SendMessage("OnDestroyCutLine");
 		LinkedListNode<CatchPoint> cp=m_catchPoints.First;
 		if(cp!=null && cp.Value!=null){
@@ -136,11 +136,11 @@ public class Guy : MonoBehaviour {
 			m_catchPoints.First.Value.color=CatchPoint.LAST_LINE_COLOR;
 		}
 
-		// Holding Space keeps isDestroyWrithNow set, so one press removes only one line.
+		// Holding Space keeps isDestroyRightNow set, so one press removes only one line.
 		while(Input.GetKey(KeyCode.Space)){
 			yield return new WaitForSeconds(0.05f);
 		}
-		isDestroyWrithNow = false;
+		isDestroyRightNow = false;
 	}
 
 	public void DestroyMe(){
@@ -257,8 +257,8 @@ public class Guy : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void Update () {
-		if (Input.GetKeyDown(KeyCode.Space) && !isDestroyWrithNow && m_catchPoints.Count > 0) {
-			StartCoroutine(DestroFirstCathPoint());
+		if (Input.GetKeyDown(KeyCode.Space) && !isDestroyRightNow && m_catchPoints.Count > 0) {
+			StartCoroutine(DestroyFirstCatchPoint());
 		}
 	}
 

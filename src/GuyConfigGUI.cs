@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GuyConfigGUI : MonoBehaviour {
 
-	public static readonly string PROF_A_CLASS="a_class_level:{0}-{1}";
+	public static readonly string PREF_A_CLASS="a_class_level:{0}-{1}";
 
 	public int maxLinesCount=10;
 	
@@ -24,9 +24,9 @@ public class GuyConfigGUI : MonoBehaviour {
 		if(nLevel==null){
 			return;
 		}
-		string pref=string.Format(PROF_A_CLASS,nLevel.word,nLevel.level);
+		string pref=string.Format(PREF_A_CLASS,nLevel.word,nLevel.level);
 
-		int fromPofs = PlayerPrefs.GetInt(pref, 0);
+		int fromPrefs = PlayerPrefs.GetInt(pref, 0);
 		//A-Class time format = "0:00:00"
 		string[] strTime = GameObject.FindWithTag(Tags.guy_config)
 										.GetComponent<GuyConfigGUI>()
@@ -37,12 +37,12 @@ public class GuyConfigGUI : MonoBehaviour {
 		                    float.Parse(strTime[2])/100;
 	
 		// The A-class flag is only ever set, never cleared.
-		if(times.CurrentTime<=aClassTime && fromPofs==0){
+		if(times.CurrentTime<=aClassTime && fromPrefs==0){
 			PlayerPrefs.SetInt(pref,1);
 		}
 	}
 
-	public static bool LodaAClassLevel(string levelName){
+	public static bool LoadAClassLevel(string levelName){
 		if(levelName==null){
 			return false;
 		}
@@ -50,7 +50,7 @@ public class GuyConfigGUI : MonoBehaviour {
 		if(nLevel==null){
 			return false;
 		}
-		string pref=string.Format(PROF_A_CLASS,nLevel.word,nLevel.level);
+		string pref=string.Format(PREF_A_CLASS,nLevel.word,nLevel.level);
 		return PlayerPrefs.GetInt(pref, 0)==1;
 	}
 

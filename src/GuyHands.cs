@@ -13,11 +13,11 @@ public class GuyHands : MonoBehaviour {
 	public Transform beam;
 	private Transform m_tme;
 
-	private Transform m_filPlane;
+	private Transform m_fillPlane;
 
 	public Vector3 GetPosition{
 		get{
-			return m_filPlane.position;
+			return m_fillPlane.position;
 		}
 	}
 
@@ -27,7 +27,7 @@ public class GuyHands : MonoBehaviour {
 	// Use this for initialization
 	public void Start () {
 		m_tme=transform;
-		m_filPlane=transform.FindChild("fill_plane");
+		m_fillPlane=transform.FindChild("fill_plane");
 		m_stepToBoll=0;
 		m_lastDir=m_tme.rotation;
 		m_sparks=transform.FindChild("noray_out").gameObject;

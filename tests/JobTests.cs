@@ -154,7 +154,7 @@ public class JobTests {
 		Assert.True(l.guy == null && l.config.guyExiter.activeSelf);
 		l.Run(0.5f);
 		Assert.True(Tagged<LevelClear>(Tags.clear).panel.activeSelf);
-		Assert.True(GuyConfigGUI.LodaAClassLevel("level_1_1"));
+		Assert.True(GuyConfigGUI.LoadAClassLevel("level_1_1"));
 		float stopped = Tagged<TimeStat>(Tags.time_stat).CurrentTime;
 		l.Press(KeyCode.Escape, true);
 		l.Run(2);
@@ -166,12 +166,12 @@ public class JobTests {
 	public void AClassRecordIsKeptWithinTheLevelsTimeForLevelNamesOnly() {
 		l.Run(1);
 		GuyConfigGUI.SaveAClassLevel("level_1_1");
-		Assert.True(GuyConfigGUI.LodaAClassLevel("level_1_1"));
+		Assert.True(GuyConfigGUI.LoadAClassLevel("level_1_1"));
 		l = new Level();
 		l.config.aClassLevel = "0:00:50";
 		l.Run(1);
 		GuyConfigGUI.SaveAClassLevel("level_1_1");
-		Assert.False(GuyConfigGUI.LodaAClassLevel("level_1_1"));
+		Assert.False(GuyConfigGUI.LoadAClassLevel("level_1_1"));
 		Assert.Null(TimeStat.GetLevelNumber("menu"));
 		TimeStat.LevelNumber n = TimeStat.GetLevelNumber("level_2_7");
 		Assert.Equal((2, 7), (n.word, n.level));
