@@ -42,7 +42,7 @@ public class GuyHands : MonoBehaviour {
 				Vector3 dist=(beam.position-m_tme.position);
 
 				// The hand's local left axis is aimed at the beam.
-				m_tme.rotation= Quaternion.FromToRotation(Quaternion.identity * Vector3.left,dist);
+				m_tme.rotation= Quaternion.FromToRotation(Vector3.left,dist);
 				m_lastDir=m_tme.rotation;
 				m_stepToBoll=0;
 			} else {
@@ -54,7 +54,7 @@ public class GuyHands : MonoBehaviour {
 			
 			// With no beam, the hand turns from its last beam direction toward the ball over about
 			// half a second.
-			m_tme.rotation=Quaternion.Lerp(m_lastDir,Quaternion.FromToRotation(Quaternion.identity * Vector3.left,dist),m_stepToBoll);
+			m_tme.rotation=Quaternion.Lerp(m_lastDir,Quaternion.FromToRotation(Vector3.left,dist),m_stepToBoll);
 
 			if(m_stepToBoll<1){
 				m_stepToBoll+=Time.deltaTime*2.0f;

@@ -106,7 +106,6 @@ public class GuyHits : MonoBehaviour {
 
 	public void FixedUpdate (){
 		Vector3 dir = Vector3.zero;	
-		Vector3 forceDirect=Vector3.zero;
 
 		CapsuleCollider collider=base.collider as CapsuleCollider;
 		// Saw checks use a sphere 1.5 times the capsule radius and then wait 0.5 seconds before
